@@ -1,0 +1,1 @@
+CREATE TABLE times_phrase_used (id INTEGER PRIMARY KEY, times_used INTEGER);
