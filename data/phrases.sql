@@ -7,7 +7,7 @@ INSERT INTO wheel_phrase (id, phrase, category) VALUES (5, 'ΚΑΘΕ ΕΜΠΟΔ�
 INSERT INTO wheel_phrase (id, phrase, category) VALUES (6, 'ΤΟ ΑΙΜΑ ΝΕΡΟ ΔΕΝ ΓΙΝΕΤΑΙ', 'ΠΑΡΟΙΜΙΕΣ');
 INSERT INTO wheel_phrase (id, phrase, category) VALUES (7, 'ΘΕΣΣΑΛΟΝΙΚΗ', 'ΠΟΛΕΙΣ');
 INSERT INTO wheel_phrase (id, phrase, category) VALUES (8, 'ΗΡΑΚΛΕΙΟ ΚΡΗΤΗΣ', 'ΠΟΛΕΙΣ');
-INSERT INTO wheel_phrase (id, phrase, category) VALUES (9, 'ΑΡΧΑΙΑ ΟΛΥΜΠΙΑ', 'ΠΟΛΕΙΣ');
+INSERT INTO wheel_phrase (id, phrase, category) VALUES (9, 'ΚΑΣΤΟΡΙΑ ΚΑΙ ΦΛΩΡΙΝΑ', 'ΠΟΛΕΙΣ');
 INSERT INTO wheel_phrase (id, phrase, category) VALUES (10, 'Η ΠΑΛΙΑ ΠΟΛΗ ΤΗΣ ΡΟΔΟΥ', 'ΠΟΛΕΙΣ');
 INSERT INTO wheel_phrase (id, phrase, category) VALUES (11, 'ΧΩΡΙΑΤΙΚΗ ΣΑΛΑΤΑ', 'ΦΑΓΗΤΑ');
 INSERT INTO wheel_phrase (id, phrase, category) VALUES (12, 'ΓΕΜΙΣΤΑ ΜΕ ΡΥΖΙ', 'ΦΑΓΗΤΑ');

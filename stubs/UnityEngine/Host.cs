@@ -160,6 +160,7 @@ namespace UnityEngine
             List<Transform> cells = gameObject.transform.children.Where(c => c.gameObject.activeInHierarchy && c.GetComponentInChildren<SpriteRenderer>() != null).ToList();
             if (cells.Count >= 8)
             {
+                if (!InView(gameObject.transform.position)) return;
                 // A grid of squares shows its letters row by row: '_' for a hidden letter, '·' for a
                 // disabled key.
                 lines.Add(indent + gameObject.name + ":");
@@ -182,7 +183,15 @@ namespace UnityEngine
             if (mesh == null) return " ";
             if (!mesh.gameObject.activeInHierarchy) return "_";
             if (sprite.sprite != null && sprite.sprite.name.EndsWith("Disabled")) return "·";
-            return mesh.text == string.Empty ? (sprite.sprite == null ? "?" : "[" + sprite.sprite.name + "]") : mesh.text;
+            if (mesh.text == string.Empty) return sprite.sprite == null ? "?" : "[" + sprite.sprite.name + "]";
+            return mesh.text.Length > 1 ? "[" + mesh.text + "]" : mesh.text;
+        }
+
+        // Squares slid out of the main camera's view are not on the screen.
+        private static bool InView(Vector3 position)
+        {
+            Camera camera = Camera.main;
+            return camera == null || Math.Abs(position.y - camera.transform.position.y) <= camera.orthographicSize;
         }
 
         private static string Plain(string richText)
