@@ -24,13 +24,14 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            line = line.Trim();
-            if (line == string.Empty) continue;
+            line = line.TrimStart().TrimEnd('\r');
+            if (line.Trim() == string.Empty) continue;
             Console.WriteLine("> " + line);
             int space = line.IndexOf(' ');
             string command = space < 0 ? line : line.Substring(0, space);
+            // Only a typed text keeps its spaces.
             string argument = space < 0 ? string.Empty : line.Substring(space + 1);
-            if (!Run(command, argument)) Console.WriteLine("? " + line);
+            if (!Run(command, command == "type" ? argument : argument.Trim())) Console.WriteLine("? " + line);
         }
         Host.Quit();
     }

@@ -150,7 +150,9 @@ namespace UnityEngine
                 indent += "  ";
             }
             Button button = gameObject.GetComponent<Button>();
-            if (button != null) lines.Add(indent + "[" + gameObject.name + "] " + (button.interactable ? "enabled" : "disabled"));
+            Image image = gameObject.GetComponent<Image>();
+            if (button != null) lines.Add(indent + "[" + gameObject.name + "] " + (button.interactable ? "enabled" : "disabled")
+                + (image != null && image.sprite != null ? " (" + image.sprite.name + ")" : ""));
             Text text = gameObject.GetComponent<Text>();
             if (text != null && text.text != string.Empty) lines.Add(indent + gameObject.name + ": " + Plain(text.text));
             InputField field = gameObject.GetComponent<InputField>();
