@@ -31,7 +31,8 @@ public class SecondaryGameController : MonoBehaviour {
 
     /// <summary>
     /// Turns the wheel's stopping value into game effects. Bankrupt and lose turn both end the turn
-    /// after their message; every other value, free spin included, leads to choosing a consonant.
+    /// after their message, unless a free spin is used; every other value, free spin included,
+    /// leads to choosing a consonant.
     /// </summary>
     public class WheelSpinValueListener : Wheel.SpinValueListener {
         private GameController gameController;
@@ -51,14 +52,14 @@ public class SecondaryGameController : MonoBehaviour {
                 SoundBase.PlaySound(SoundBase.Instance.bankrupt);
 
                 // IDLE is set before the message so no input is accepted while it is showing;
-                // LoseTurn runs after it finishes.
+                // LoseTurnOrShowFreeSpinDialog runs after it finishes.
                 gameController.SetGameState(GameController.GameState.IDLE);
-                gameController.ShowMessage(gameController.bankruptText, gameController.LoseTurn);
+                gameController.ShowMessage(gameController.bankruptText, gameController.LoseTurnOrShowFreeSpinDialog);
             } else if (value == Wheel.LOSE_TURN_VALUE) {
                 SoundBase.PlaySound(SoundBase.Instance.loseTurn);
 
                 gameController.SetGameState(GameController.GameState.IDLE);
-                gameController.ShowMessage(gameController.loseTurnText, gameController.LoseTurn);
+                gameController.ShowMessage(gameController.loseTurnText, gameController.LoseTurnOrShowFreeSpinDialog);
             } else {
                 if (value == Wheel.FREE_SPIN_VALUE) {
                     SoundBase.PlaySound(SoundBase.Instance.freeSpinAvailable);

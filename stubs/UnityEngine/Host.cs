@@ -83,6 +83,7 @@ namespace UnityEngine
         public static bool Click(GameObject gameObject)
         {
             if (gameObject == null || !gameObject.activeInHierarchy) return false;
+            Engine.RunStarts();
             Button button = gameObject.GetComponent<Button>();
             if (button != null)
             {
@@ -99,6 +100,7 @@ namespace UnityEngine
 
         public static void Drag(GameObject gameObject, Vector2 from, Vector2 to, float seconds)
         {
+            Engine.RunStarts();
             Vector3 origin = gameObject.transform.position;
             Input.mousePosition = origin + (Vector3)from;
             Engine.SendToObject(gameObject, "OnMouseDown");
