@@ -146,7 +146,7 @@ namespace UnityEngine
             }
             foreach ((BoxCollider a, BoxCollider b) in touching)
             {
-                if (!now.Contains((a, b)) && a != null && b != null)
+                if (!now.Contains((a, b)) && a != null && b != null && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy)
                 {
                     Engine.SendToObject(a.gameObject, "OnCollisionExit", new Collision { collider = b });
                     Engine.SendToObject(b.gameObject, "OnCollisionExit", new Collision { collider = a });
