@@ -16,10 +16,10 @@ public static class Program
             if (args[i] == "--seed") seed = int.Parse(args[i + 1]);
             else if (args[i] == "--data") dataPath = args[i + 1];
         }
-        Host.Echo = true;
         Host.Reset(dataPath, seed);
         Host.LoadScene("HomeScreen");
         Host.Frame();
+        PrintLines();
 
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -32,8 +32,26 @@ public static class Program
             // Only a typed text keeps its spaces.
             string argument = space < 0 ? string.Empty : line.Substring(space + 1);
             if (!Run(command, command == "type" ? argument : argument.Trim())) Console.WriteLine("? " + line);
+            PrintLines();
         }
         Host.Quit();
+        PrintLines();
+    }
+
+    private static int printedLines;
+
+    // The lines printed since the last command; a run of the same line (the spike's clicks) is
+    // counted on one line.
+    private static void PrintLines()
+    {
+        while (printedLines < Host.Lines.Count)
+        {
+            string printed = Host.Lines[printedLines];
+            int count = 1;
+            while (printedLines + count < Host.Lines.Count && Host.Lines[printedLines + count] == printed) count++;
+            Console.WriteLine(count == 1 ? printed : printed + " (x" + count + ")");
+            printedLines += count;
+        }
     }
 
     private static bool Run(string command, string argument)
@@ -41,6 +59,7 @@ public static class Program
         switch (command)
         {
             case "show":
+                PrintLines();
                 foreach (string shown in Host.Show()) Console.WriteLine(shown);
                 return true;
             case "wait":

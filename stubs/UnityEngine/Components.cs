@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         public static float time { get { return (float)Engine.time; } }
         public static float deltaTime { get; internal set; }
-        public static float fixedDeltaTime { get { return Engine.FRAME; } }
         public static float timeScale = 1;
     }
 
@@ -25,7 +24,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic;
         public float orthographicSize = 5;
 
         public static Camera main
@@ -178,11 +176,7 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
-    public class Light : Behaviour
-    {
-        public Color color = Color.white;
-        public float intensity = 1;
-    }
+    public class Light : Behaviour { }
 
     public class AudioClip : Object
     {

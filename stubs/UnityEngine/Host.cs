@@ -12,7 +12,6 @@ namespace UnityEngine
     public static class Host
     {
         public static string AppVersion = "1.0";
-        public static bool Echo;
         public static readonly List<string> Lines = new List<string>();
         public static readonly List<Exception> Errors = new List<Exception>();
 
@@ -38,7 +37,6 @@ namespace UnityEngine
         public static void Print(string line)
         {
             Lines.Add(line);
-            if (Echo) Console.WriteLine(line);
         }
 
         internal static void Error(Exception e)

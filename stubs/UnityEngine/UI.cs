@@ -25,8 +25,6 @@ namespace UnityEngine.Events
             }
             return copy;
         }
-
-        public void RemoveAllListeners() { listeners.Clear(); }
     }
 
     public class UnityEvent : UnityEventBase
