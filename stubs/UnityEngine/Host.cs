@@ -18,7 +18,6 @@ namespace UnityEngine
         public static void Reset(string dataPath, int seed)
         {
             Engine.Reset();
-            if (dataPath != Application.persistentDataPath && System.IO.Directory.Exists(Application.persistentDataPath)) PlayerPrefs.Save();
             Application.persistentDataPath = dataPath;
             PlayerPrefs.Load();
             Random.InitState(seed);
