@@ -192,11 +192,18 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        internal virtual void CopyFrom(Transform other)
+        // The local pose, and a RectTransform's sizes, as an instantiated copy takes them.
+        internal virtual void CopyPose(Transform other)
         {
             localPosition = other.localPosition;
             localRotation = other.localRotation;
             localScale = other.localScale;
+        }
+
+        // Takes the place of the other transform in the hierarchy.
+        internal void CopyFrom(Transform other)
+        {
+            CopyPose(other);
             parentTransform = other.parentTransform;
             children = other.children;
             if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(other)] = this;
@@ -268,9 +275,9 @@ namespace UnityEngine
         public Vector2 offsetMin;
         public Vector2 offsetMax;
 
-        internal override void CopyFrom(Transform other)
+        internal override void CopyPose(Transform other)
         {
-            base.CopyFrom(other);
+            base.CopyPose(other);
             if (other is RectTransform rect)
             {
                 sizeDelta = rect.sizeDelta;

@@ -134,13 +134,12 @@ namespace UnityEngine
             foreach (FixedJoint joint in joints) joint.Follow();
 
             HashSet<(BoxCollider, BoxCollider)> now = new HashSet<(BoxCollider, BoxCollider)>();
+            List<Rigidbody> drivers = boxes.ConvertAll(Driver);
             for (int i = 0; i < boxes.Count; i++)
             {
-                Rigidbody bodyA = Driver(boxes[i]);
                 for (int j = i + 1; j < boxes.Count; j++)
                 {
-                    Rigidbody bodyB = Driver(boxes[j]);
-                    if (bodyA == bodyB) continue;
+                    if (drivers[i] == drivers[j]) continue;
                     if (Overlap(boxes[i], boxes[j])) now.Add((boxes[i], boxes[j]));
                 }
             }
