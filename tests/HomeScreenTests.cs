@@ -11,10 +11,6 @@ public class HomeScreenTests : HostTest {
         Host.LoadScene("HomeScreen");
     }
 
-    private static bool Open(string name) {
-        return Host.Find(name) != null;
-    }
-
     private static string ToggleSprites() {
         Transform toggles = Host.Find("SettingsToggles").transform;
         return toggles.GetChild(0).GetComponent<Image>().sprite.name + " " + toggles.GetChild(1).GetComponent<Image>().sprite.name;

@@ -11,10 +11,6 @@ public class SelectPlayersTests : HostTest {
         Host.LoadScene("SelectPlayers");
     }
 
-    private static bool Open(string name) {
-        return Host.Find(name) != null;
-    }
-
     private static bool Enabled(string name) {
         return Host.Find(name).GetComponent<Button>().interactable;
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 // The engine stand-in is static, so tests run one at a time.
@@ -16,6 +17,10 @@ public abstract class HostTest : IDisposable {
         string dir = Directory.CreateTempSubdirectory("wheel-tests-").FullName;
         dataDirs.Add(dir);
         return dir;
+    }
+
+    protected static bool Open(string name) {
+        return Host.Find(name) != null;
     }
 
     public void Dispose() {
