@@ -2,6 +2,7 @@
 // one a line, as a person at the screen would act (see README.md).
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -66,6 +67,14 @@ public static class Program
                 Host.Run(float.Parse(argument, CultureInfo.InvariantCulture));
                 return true;
             case "click":
+                // `click NAME N` presses the N-th active object of that name, in the order `show`
+                // lists them.
+                string[] words = argument.Split(' ');
+                int n;
+                if (words.Length == 2 && int.TryParse(words[1], out n))
+                {
+                    return Act(n >= 1 && Host.Click(Host.Active().Where(o => o.name == words[0]).Skip(n - 1).FirstOrDefault()));
+                }
                 return Act(Host.Click(argument));
             case "key":
                 foreach (KeyboardButton key in UnityEngine.Object.FindObjectsOfType<KeyboardButton>())

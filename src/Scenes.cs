@@ -143,6 +143,7 @@ public static class Scenes {
         NewButton("HelpPreviousButton", controller.helpDialog, "Προηγούμενη", help.PreviousPage);
         NewButton("HelpCloseButton", controller.helpDialog, "Κλείσιμο", help.Close);
         controller.helpDialog.SetActive(false);
+        NewButton("HelpPagesButton", null, "Οδηγίες", help.Show);
 
         controller.helpDialog2 = NewDialog("SeatsFullDialog", "Όλες οι θέσεις είναι πιασμένες. Αφαίρεσε πρώτα έναν παίκτη.");
         NewCloseButton("SeatsFullCloseButton", controller.helpDialog2);

@@ -75,10 +75,14 @@ public class SelectPlayersTests : HostTest {
         Assert.False(Open("HelpDialog"));
         Assert.Empty(Host.Errors);
 
-        // Later runs keep the profiles and show no help.
+        // Later runs keep the profiles and show no help; its button opens it at page 1.
         Start(dir);
         Assert.Equal(3, PlayersIO.LoadPlayerIds().Length);
         Assert.False(Open("HelpDialog"));
+        Host.Frame();
+        Host.Lines.Clear();
+        Host.Click("HelpPagesButton");
+        AssertHelpPage(1, "[sound] buttonClick", "[sound] help1");
     }
 
     [Fact]
