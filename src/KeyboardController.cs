@@ -47,6 +47,7 @@ public class KeyboardController : MonoBehaviour
 	private KeyboardButton backspaceButton;
 	private KeyboardButton okButton;
 	private bool isEnabled;
+	private Coroutine showKeyboardCoroutine;
 	private KeyListener keyListener;
 	private List<string> spellWordExtraKeys;
 	private List<string> remainingConsonants;
@@ -307,7 +308,12 @@ public class KeyboardController : MonoBehaviour
 	
 	private void ShowKeyboard(bool value)
 	{
-		StartCoroutine(ShowKeyboardCoroutine(value));
+		// A slide still running is stopped, so it can't carry the keyboard past the new one.
+		if (showKeyboardCoroutine != null)
+		{
+			StopCoroutine(showKeyboardCoroutine);
+		}
+		showKeyboardCoroutine = StartCoroutine(ShowKeyboardCoroutine(value));
     }
 
     private IEnumerator ShowKeyboardCoroutine(bool value)
@@ -324,7 +330,7 @@ public class KeyboardController : MonoBehaviour
 
         Transform parentTransform = gameObject.transform.parent;
 
-        // Already in place: nothing moves and isEnabled stays unchanged.
+        // Already in place: nothing moves.
         if (parentTransform.position.y != fromTo.y)
         {
             // Input is blocked during the slide and turned back on only after sliding in.
@@ -337,11 +343,12 @@ public class KeyboardController : MonoBehaviour
             }
 
             parentTransform.position = new Vector3(parentTransform.position.x, fromTo.y, parentTransform.position.z);
+        }
 
-            if (value)
-            {
-                isEnabled = true;
-            }
+        // Also when already in, as after a hide stopped at its first step.
+        if (value)
+        {
+            isEnabled = true;
         }
     }
 	

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class PlayersIO {
@@ -111,7 +112,7 @@ public class PlayersIO {
 			} else if (currentPlayer.GetId() == Player.NULL_ID) {
 				// An unsaved player is stored inline as name,strength,color, and reloads with zero
 				// games.
-				playerString = currentPlayer.GetPlayerName() + "," + currentPlayer.GetPlayerStrength() + "," + currentPlayer.GetColorIndex();
+				playerString = currentPlayer.GetPlayerName() + "," + currentPlayer.GetPlayerStrength().ToString(CultureInfo.InvariantCulture) + "," + currentPlayer.GetColorIndex();
 			} else {
 				playerString = currentPlayer.GetId() + string.Empty;
 			}
@@ -127,6 +128,10 @@ public class PlayersIO {
 
 	public static Player[] LoadCurrentPlayers() {
 		string currentPlayersString = PlayerPrefs.GetString(KEY_CURRENT_PLAYERS);
+		// No line-up was ever saved: every seat is empty.
+		if (currentPlayersString == string.Empty) {
+			return new Player[GameController.PLAYERS];
+		}
 		string[] currentPlayersStringArray = currentPlayersString.Split("|".ToCharArray ());
 		Player[] currentPlayers = new Player[currentPlayersStringArray.Length];
 		
@@ -135,12 +140,10 @@ public class PlayersIO {
 			int id;
 			// A plain integer is an id; anything else is the inline unsaved-player form.
 			if (Int32.TryParse(playerString, out id)) {
-				// If no line-up was ever saved, the empty string becomes one slot and TryParse
-				// fails there, so the inline branch is taken.
 				currentPlayers[i] = id == Player.NULL_ID ? null : LoadPlayer(id);
 			} else {
 				string[] deviderPlayerString = playerString.Split(",".ToCharArray());
-				currentPlayers[i] = new Player(-1, deviderPlayerString[0], Single.Parse(deviderPlayerString[1]), 
+				currentPlayers[i] = new Player(-1, deviderPlayerString[0], Single.Parse(deviderPlayerString[1], CultureInfo.InvariantCulture), 
 					Int32.Parse(deviderPlayerString[2]), 0, 0);
 			}
 		}

@@ -24,10 +24,10 @@ public class SecondaryGameController : MonoBehaviour {
 
     private string lastShownMessage = null;
     /// <summary>
-    /// Set false only by a single message that may be cut short; any later ShowMessage sets it
-    /// true, which makes the earlier cancellable message stop at its next check.
+    /// Counts the messages started; once any later ShowMessage has started, an earlier message
+    /// that may be cut short stops at its next check.
     /// </summary>
-    private bool cancelCurrentMessage = false; // Whether the message should be interrupted early.
+    private int messagesStarted = 0;
 
     /// <summary>
     /// Turns the wheel's stopping value into game effects. Bankrupt and lose turn both end the turn
@@ -430,13 +430,8 @@ public class SecondaryGameController : MonoBehaviour {
         bool canMessageBeCancelled = messages.Count == 1 &&
             (earlyActionCall || action == null);
 
-        // A non-cancellable message sets the flag true, which cuts short any cancellable message
-        // already showing.
-        if (canMessageBeCancelled) {
-            cancelCurrentMessage = false;
-        } else {
-            cancelCurrentMessage = true;
-        }
+        // Any newer message, cancellable or not, cuts short a cancellable message already showing.
+        int messageNumber = ++messagesStarted;
 
         int i = 0;
         foreach (string message in messages) {
@@ -470,7 +465,7 @@ public class SecondaryGameController : MonoBehaviour {
 
             // A cancelled message stops while still visible, so the newer message's coroutine
             // takes over the same Text.
-            if (canMessageBeCancelled && cancelCurrentMessage) {
+            if (canMessageBeCancelled && messageNumber != messagesStarted) {
                 yield break;
             }
 
@@ -487,7 +482,7 @@ public class SecondaryGameController : MonoBehaviour {
 
             // If cancelled during the pause, the text is restored visible because the newer
             // message has already written into it.
-            if (canMessageBeCancelled && cancelCurrentMessage) {
+            if (canMessageBeCancelled && messageNumber != messagesStarted) {
                 text.color = new Color(r, g, b, 1.0f);
                 messageText.SetActive(true);
                 yield break;

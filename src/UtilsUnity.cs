@@ -86,6 +86,7 @@ public class UtilsUnity
         } else {
             assetHandler(www.texture);
         }
+        www.Dispose();
     }
 	
 	/// <summary>

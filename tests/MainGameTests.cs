@@ -163,7 +163,15 @@ public class MainGameTests : HostTest {
     public void ConsonantScoresEachSquareAndAMissPassesTheTurn() {
         GameController game = StartGame(NewDataDir(), 2, 0);
         Assert.Equal("__________________", Board(game));
-        Pick(game, 200, "Λ");
+        // Hidden and shown again in one frame, the keyboard stays in and takes keys.
+        KeyboardController keyboard = game.keyboard.GetComponent<KeyboardController>();
+        Land(game, 200);
+        Assert.True(Host.RunUntil(keyboard.IsEnabled, 3));
+        keyboard.SetGameState(GameController.GameState.IDLE);
+        keyboard.SetGameState(GameController.GameState.WAIT_FOR_CONSONANT);
+        Host.Run(1);
+        Assert.Equal(keyboard.keyboardYLimits.y, game.keyboard.transform.parent.position.y);
+        Type("Λ");
         AwaitMessage(game, game.wonPointsMessage + " 400 " + game.pointsText + "!");
         Assert.Equal("___Λ____Λ_________", Board(game));
         Assert.Equal("400 0 0", Scores());

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -39,12 +40,21 @@ public class PlayersIOTests : HostTest {
     public void LineUpKeepsIdsEmptySeatAndUnsavedPlayer() {
         string dir = NewDataDir();
         Host.Reset(dir, 1);
+        // No line-up saved yet: three empty seats.
+        Assert.Equal(new Player[3], PlayersIO.LoadCurrentPlayers());
         Player anna = new Player(Player.NULL_ID, "ΑΝΝΑ", Player.HUMAN, 2, 3, 5);
         PlayersIO.SavePlayer(anna);
-        PlayersIO.SaveCurrentPlayers(new Player[] { null, anna, new Player(Player.NULL_ID, "ΡΟΜΠΟΤ", 0.5f, 6, 7, 8) });
-
-        Host.Reset(dir, 1);
-        Player[] players = PlayersIO.LoadCurrentPlayers();
+        // A locale with a decimal comma, as Greek has, writes and reads the same line-up.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("el-GR");
+        Player[] players;
+        try {
+            PlayersIO.SaveCurrentPlayers(new Player[] { null, anna, new Player(Player.NULL_ID, "ΡΟΜΠΟΤ", 0.5f, 6, 7, 8) });
+            Host.Reset(dir, 1);
+            players = PlayersIO.LoadCurrentPlayers();
+        } finally {
+            CultureInfo.CurrentCulture = culture;
+        }
         Assert.Equal(3, players.Length);
         Assert.Null(players[0]);
         Assert.Equal((1, "ΑΝΝΑ", Player.HUMAN, 2, 3, 5), Fields(players[1]));

@@ -113,12 +113,13 @@ namespace UnityEngine
         public static bool ready { get { return true; } }
     }
 
-    public class WWW
+    public class WWW : IDisposable
     {
         public string error { get; private set; }
         public Texture2D texture { get { return null; } }
 
         public WWW(string url) { error = "No network in the stand-in: " + url; }
+        public void Dispose() { }
     }
 
     public class Texture : Object

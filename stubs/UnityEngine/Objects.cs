@@ -182,6 +182,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+        public void StopCoroutine(Coroutine routine) { routine.done = true; }
     }
 
     public class Transform : Component
