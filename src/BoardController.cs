@@ -209,13 +209,13 @@ public class BoardController : MonoBehaviour {
             for (int index = 0; index < k; index++) {
                 rowLetters[index] = null;
             }
-            for (int j2 = 0; j2 < row.Count; j2++) {
-                string word = row[j2];
+            for (int wordIndex = 0; wordIndex < row.Count; wordIndex++) {
+                string word = row[wordIndex];
                 for (int letterIndex = 0; letterIndex < word.Length; letterIndex++) {
                     rowLetters[k++] = string.Empty + word[letterIndex];
                 }
                 // There is one blank square between words and none after the last word.
-                if (j2 != row.Count - 1) {
+                if (wordIndex != row.Count - 1) {
                     rowLetters[k++] = null;
                 }
             }
@@ -230,18 +230,18 @@ public class BoardController : MonoBehaviour {
         // parent's origin.
         float boardHeight = ROWS_LENGTHS.Length * (squareDimensions.y + border) - border;
 
-        for (int i2 = 0; i2 < ROWS_LENGTHS.Length; i2++) {
-            int rowLength = ROWS_LENGTHS[i2];
-            string[] rowLetterArray = rowsSplitIntoLetters[i2];
+        for (int rowIndex = 0; rowIndex < ROWS_LENGTHS.Length; rowIndex++) {
+            int rowLength = ROWS_LENGTHS[rowIndex];
+            string[] rowLetterArray = rowsSplitIntoLetters[rowIndex];
 
             // Each row's width is worked out on its own so that the 12-square and 14-square rows
             // are all centred horizontally.
-            float boardWidth = ROWS_LENGTHS[i2] * (squareDimensions.x + border) - border;
+            float boardWidth = ROWS_LENGTHS[rowIndex] * (squareDimensions.x + border) - border;
 
-            for (int j3 = 0; j3 < rowLength; j3++) {
+            for (int columnIndex = 0; columnIndex < rowLength; columnIndex++) {
                 GameObject letterSquare;
 
-                string letter = rowLetterArray[j3];
+                string letter = rowLetterArray[columnIndex];
                 if (letter == null) {
                     letterSquare = Instantiate(noLetterSquarePrefab);
                 } else {
@@ -258,8 +258,8 @@ public class BoardController : MonoBehaviour {
                 UtilsUnity.ScaleSpriteRenderer(letterSquare.GetComponent<SpriteRenderer>(), squareDimensions);
 
                 letterSquare.transform.localPosition = new Vector3(
-                    (squareDimensions.x - boardWidth) / 2 + j3 * (squareDimensions.x + border),
-                    (squareDimensions.y - boardHeight) / 2 + (ROWS_LENGTHS.Length - i2 - 1) * (squareDimensions.y + border),
+                    (squareDimensions.x - boardWidth) / 2 + columnIndex * (squareDimensions.x + border),
+                    (squareDimensions.y - boardHeight) / 2 + (ROWS_LENGTHS.Length - rowIndex - 1) * (squareDimensions.y + border),
                     letterSquare.transform.position.z);
                 UtilsUnity.SetParent(letterSquare, gameObject);
             }

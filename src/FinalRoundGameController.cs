@@ -393,10 +393,10 @@ public class FinalRoundGameController : MonoBehaviour {
 
                             SetKeySelected(toBeRemoved, false);
 
-                            KeyboardButton undoButton = keyboardController.FindKeyboardButton(KeyboardController.SPELL_WORD_EXTRA_KEYS[1].ToString());
+                            KeyboardButton okButton = keyboardController.FindKeyboardButton(KeyboardController.SPELL_WORD_EXTRA_KEYS[1].ToString());
                             // Submitting is allowed only with exactly four letters, and removing a
                             // letter always leaves fewer.
-                            undoButton.SetEnabled(false);
+                            okButton.SetEnabled(false);
                         }
                     } else if (value == KeyboardController.SPELL_WORD_EXTRA_KEYS[1].ToString()) {
                         gameController.SetGameState(GameController.GameState.IDLE);
@@ -411,7 +411,7 @@ public class FinalRoundGameController : MonoBehaviour {
                         }
                         board.RevealLetters(givenLetters);
                     } else {
-                        KeyboardButton undoButton = keyboardController.FindKeyboardButton(KeyboardController.SPELL_WORD_EXTRA_KEYS[1].ToString());
+                        KeyboardButton okButton = keyboardController.FindKeyboardButton(KeyboardController.SPELL_WORD_EXTRA_KEYS[1].ToString());
                         KeyboardButton pressedButton = keyboardController.FindKeyboardButton(value);
                         if (selectedLetters.Remove(value)) {
                             // Deselect button
@@ -423,8 +423,8 @@ public class FinalRoundGameController : MonoBehaviour {
                                 selectedVowel = null;
                             }
 
-                            if (undoButton.IsEnabled()) {
-                                undoButton.SetEnabled(false);
+                            if (okButton.IsEnabled()) {
+                                okButton.SetEnabled(false);
                             }
                         } else {
                             selectedLetters.Add(value);
@@ -452,25 +452,25 @@ public class FinalRoundGameController : MonoBehaviour {
 
                             // Four letters means three consonants plus one vowel, since consonants
                             // are capped at three and there is only one vowel.
-                            undoButton.SetEnabled(selectedLetters.Count == 4);
+                            okButton.SetEnabled(selectedLetters.Count == 4);
                         }
                     }
                 } else {
                     List<GameObject> hiddenLetters = board.GetHiddenLetters();
 
                     if (value == KeyboardController.SPELL_WORD_EXTRA_KEYS[0].ToString()) {
-                        int lastHiddenLetterIndex = board.GetNextHiddenLetterIndex();
+                        int nextHiddenLetterIndex = board.GetNextHiddenLetterIndex();
                         // The delete key hides the most recently typed square again and moves the
                         // cursor back one; it does nothing when nothing has been typed.
-                        if (lastHiddenLetterIndex != 0) {
-                            GameObject hiddenLetter = hiddenLetters[lastHiddenLetterIndex - 1];
+                        if (nextHiddenLetterIndex != 0) {
+                            GameObject hiddenLetter = hiddenLetters[nextHiddenLetterIndex - 1];
                             Transform hiddenLetterTransform = hiddenLetter.transform.GetChild(0);
 
                             hiddenLetterTransform.GetComponent<TextMesh>().text = hiddenLetter.GetComponent<LetterSquare>().GetValue();
                             hiddenLetterTransform.gameObject.SetActive(false);
                             hiddenLetter.GetComponent<SpriteRenderer>().color = board.hiddenLetterColor;
 
-                            board.SetNextHiddenLetterIndex(lastHiddenLetterIndex - 1);
+                            board.SetNextHiddenLetterIndex(nextHiddenLetterIndex - 1);
                         }
                     } else if (value == KeyboardController.SPELL_WORD_EXTRA_KEYS[1].ToString()) {
                         finalRoundGameController.FinalRoundFinishStep();

@@ -299,7 +299,7 @@ public class GameController : MonoBehaviour
             if (gameRound == GAME_ROUNDS - 1)
             {
                 // On the last round the winner is computed here because a restored save can reach
-                // this branch without RoundFinishedDelegate2 having run;
+                // this branch without RoundOrGameFinishedDelegate having run;
                 // CalculateWinnerPlayerIndex only recomputes while winnerPlayerIndex still holds
                 // NULL_WINNER_PLAYER_INDEX, so a result already found is kept.
                 totalScores = GetTotalScores();
@@ -549,7 +549,7 @@ public class GameController : MonoBehaviour
         }
 
         SoundBase.PlaySound(SoundBase.Instance.loseTurn);
-        ShowMessage(noRoundWinnerText, new SecondaryGameController.OnMessagesFinishedAction(RoundFinishedDelegate2));
+        ShowMessage(noRoundWinnerText, new SecondaryGameController.OnMessagesFinishedAction(RoundOrGameFinishedDelegate));
     }
     
 	// Show a single speech bubble message and invoke an action - helper function
@@ -625,7 +625,7 @@ public class GameController : MonoBehaviour
 	// Get the total score
     public int[] GetTotalScores() 
 	{
-        // Totals are cached after the first calculation. RoundFinishedDelegate2 overwrites the
+        // Totals are cached after the first calculation. RoundOrGameFinishedDelegate overwrites the
         // cache at the end of every round, so callers in between see the totals as of the last
         // finished round.
         if (totalScores == null)
@@ -782,16 +782,16 @@ public class GameController : MonoBehaviour
         {
             // The message names exactly two other players, so it depends on PLAYERS being 3. It
             // needs a valid winnerPlayerIndex. With -1, every player would fill a two-slot array.
-            string[] wonPlayerNames = new string[PLAYERS - 1];
+            string[] otherPlayerNames = new string[PLAYERS - 1];
             int index = 0;
             for (int i = 0; i < PLAYERS; i++)
             {
                 if (i != winnerPlayerIndex)
                 {
-                    wonPlayerNames[index++] = players[i].GetPlayerName();
+                    otherPlayerNames[index++] = players[i].GetPlayerName();
                 }
             }
-            string message = thePlayerText + " " + players[winnerPlayerIndex].GetPlayerName() + " " + hasWonThePlayersText + " " + wonPlayerNames[0] + " " + andText + " " + wonPlayerNames[1] + "!";
+            string message = thePlayerText + " " + players[winnerPlayerIndex].GetPlayerName() + " " + hasWonThePlayersText + " " + otherPlayerNames[0] + " " + andText + " " + otherPlayerNames[1] + "!";
             UtilsFB.FeedShare(appUrl, appTitleText, playAppText, message, shareImageUrl, null);
         }
     }
@@ -821,11 +821,11 @@ public class GameController : MonoBehaviour
     {
 		// Set game round bonus by the round number
         SetCurrentPlayerScore(GetCurrentPlayerScore() + ROUND_BONUSES[gameRound]);
-        ShowMessage(roundBonusText + ": " + ROUND_BONUSES[gameRound] + " " + currencySymbol + "!", new SecondaryGameController.OnMessagesFinishedAction(RoundFinishedDelegate2));
+        ShowMessage(roundBonusText + ": " + ROUND_BONUSES[gameRound] + " " + currencySymbol + "!", new SecondaryGameController.OnMessagesFinishedAction(RoundOrGameFinishedDelegate));
     }
 
 	// Finishing round and game (if last round) - helper function
-    void RoundFinishedDelegate2()
+    void RoundOrGameFinishedDelegate()
     {
         // Totals are refreshed here, after the winner's bonus and the reset of the losers' round
         // scores. CalculateWinnerPlayerIndex below depends on these final values.

@@ -74,7 +74,7 @@ public class KeyboardController : MonoBehaviour
         Vector2 buttonDimensions = new Vector2(dimensions.x / 11.0f, dimensions.y / (LETTER_LINES.Length + 1.0f));
 		float padding = 0.1f;
 
-		float linesInXDirection = LETTER_LINES.Length * (padding + buttonDimensions.y) + padding;
+		float linesInYDirection = LETTER_LINES.Length * (padding + buttonDimensions.y) + padding;
 		// Row widths include the extra keys: row 0 has one more slot for backspace and row 2 two
 		// more for the wide OK key.
 		float[] lengthsInXDirection = { (LETTER_LINES[0].Length + 1) * (padding + buttonDimensions.x) + padding,
@@ -83,7 +83,7 @@ public class KeyboardController : MonoBehaviour
 		int i = 0;
 		int j = 0;
 		float xOffset;
-		float yPosition = -padding + (-buttonDimensions.y + linesInXDirection) / 2.0f;
+		float yPosition = -padding + (-buttonDimensions.y + linesInYDirection) / 2.0f;
 		foreach (string line in LETTER_LINES)
 		{
 			char[] lineChars = line.ToCharArray();

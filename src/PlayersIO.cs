@@ -142,9 +142,9 @@ public class PlayersIO {
 			if (Int32.TryParse(playerString, out id)) {
 				currentPlayers[i] = id == Player.NULL_ID ? null : LoadPlayer(id);
 			} else {
-				string[] deviderPlayerString = playerString.Split(",".ToCharArray());
-				currentPlayers[i] = new Player(-1, deviderPlayerString[0], Single.Parse(deviderPlayerString[1], CultureInfo.InvariantCulture), 
-					Int32.Parse(deviderPlayerString[2]), 0, 0);
+				string[] dividedPlayerString = playerString.Split(",".ToCharArray());
+				currentPlayers[i] = new Player(-1, dividedPlayerString[0], Single.Parse(dividedPlayerString[1], CultureInfo.InvariantCulture), 
+					Int32.Parse(dividedPlayerString[2]), 0, 0);
 			}
 		}
 		

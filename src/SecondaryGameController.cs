@@ -117,9 +117,9 @@ public class SecondaryGameController : MonoBehaviour {
                     string fullWord = "";
                     // Only squares whose text child is active join the guess, so the guess is
                     // built from letters already revealed plus letters just typed.
-                    foreach (GameObject lps in boardController.GetPhraseLetters()) {
-                        if (lps.transform.GetChild(0).gameObject.activeSelf) { // Letter is revealed.
-                            fullWord += lps.transform.GetChild(0).GetComponent<TextMesh>().text;
+                    foreach (GameObject letterObject in boardController.GetPhraseLetters()) {
+                        if (letterObject.transform.GetChild(0).gameObject.activeSelf) { // Letter is revealed.
+                            fullWord += letterObject.transform.GetChild(0).GetComponent<TextMesh>().text;
                         }
                     }
                     boardController.PhraseFound(fullWord);
@@ -261,19 +261,19 @@ public class SecondaryGameController : MonoBehaviour {
 
         // Set scores per round.
         for (int r = 0; r <= round; r++) {
-            Transform row = scoresGrid.GetChild((r + 1));
-            for (int pl = 0; pl < GameController.PLAYERS; pl++) {
-                row.GetChild(pl + 1).GetComponent<Text>().text =
-                    gameController.GetPlayerScore(pl, r) + "";
+            Transform row = scoresGrid.GetChild(r + 1);
+            for (int playerIndex = 0; playerIndex < GameController.PLAYERS; playerIndex++) {
+                row.GetChild(playerIndex + 1).GetComponent<Text>().text =
+                    gameController.GetPlayerScore(playerIndex, r) + "";
             }
         }
 
         // Set total scores.
         int[] totalScores = gameController.GetTotalScores();
-        Transform rowT = scoresGrid.GetChild(GameController.GAME_ROUNDS + 1);
-        for (int pl = 0; pl < GameController.PLAYERS; pl++) {
-            rowT.GetChild(pl + 1).GetComponent<Text>().text =
-                totalScores[pl] + "";
+        Transform totalsRow = scoresGrid.GetChild(GameController.GAME_ROUNDS + 1);
+        for (int playerIndex = 0; playerIndex < GameController.PLAYERS; playerIndex++) {
+            totalsRow.GetChild(playerIndex + 1).GetComponent<Text>().text =
+                totalScores[playerIndex] + "";
         }
     }
 
@@ -382,8 +382,8 @@ public class SecondaryGameController : MonoBehaviour {
         int round = gameController.GetGameRound();
         int[] totalScores = new int[GameController.PLAYERS];
         for (int r = 0; r <= round; r++) {
-            for (int pl = 0; pl < GameController.PLAYERS; pl++) {
-                totalScores[pl] += gameController.GetPlayerScore(pl, r);
+            for (int playerIndex = 0; playerIndex < GameController.PLAYERS; playerIndex++) {
+                totalScores[playerIndex] += gameController.GetPlayerScore(playerIndex, r);
             }
         }
         return totalScores;
@@ -399,7 +399,7 @@ public class SecondaryGameController : MonoBehaviour {
         StartCoroutine(ShowMessagesCoroutine(messages, defaultMessageDuration, action, earlyActionCall));
     }
 
-    // Each message's duration is defultMessageDuration seconds.
+    // Each message's duration is defaultMessageDuration seconds.
     public void ShowMessages(List<string> messages, OnMessagesFinishedAction action) {
         StartCoroutine(ShowMessagesCoroutine(messages, defaultMessageDuration, action, false));
     }

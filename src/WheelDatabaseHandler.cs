@@ -61,15 +61,15 @@ public class WheelDatabaseHandler : MonoBehaviour {
             // Increment occurrence count on that phrase.
             userDbManager.Execute("UPDATE times_phrase_used SET times_used = ? WHERE id = ?", minimumUsedTemplate.Value + 1, randomId);
 
-            List<Phrase> keysPhrase = dbManager.Query<Phrase>("SELECT phrase, category FROM wheel_phrase WHERE id = ?", randomId);
+            List<Phrase> phrases = dbManager.Query<Phrase>("SELECT phrase, category FROM wheel_phrase WHERE id = ?", randomId);
 
             // Usage ids with no phrase row, such as gaps in wheel_phrase ids, fall back to the
             // error phrase.
-            if (keysPhrase == null || keysPhrase.Count == 0) {
+            if (phrases == null || phrases.Count == 0) {
                 return new Phrase(dbErrorPhrase, dbErrorCategory);
             }
 
-            return keysPhrase[0];
+            return phrases[0];
         } catch (Exception e) {
             Debug.Log(e.StackTrace);
             return new Phrase(dbErrorPhrase, dbErrorCategory);
