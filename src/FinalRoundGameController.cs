@@ -132,7 +132,7 @@ public class FinalRoundGameController : MonoBehaviour {
             gameController.SetGameState(GameController.GameState.IDLE);
 
             // Check if phrase has been found
-            BoardController board = gameController.boardController.GetComponent<BoardController>();
+            BoardController board = gameController.boardController;
             string typedPhrase = string.Empty;
             // Builds the phrase from every letter that is showing, both given and typed, in board
             // order, to compare it with the joined phrase.
@@ -359,7 +359,7 @@ public class FinalRoundGameController : MonoBehaviour {
         private string selectedVowel;
         private bool hasSelectedFinalRoundLetters;
 
-        public FinalRoundKeyboardListener(FinalRoundGameController finalRoundGameController) : base() {
+        public FinalRoundKeyboardListener(FinalRoundGameController finalRoundGameController) {
             this.finalRoundGameController = finalRoundGameController;
 
             selectedLetters = new List<string>();

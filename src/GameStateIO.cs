@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -65,8 +66,8 @@ public class GameStateIO : MonoBehaviour
 		}
 		
 		// Save keyboard state
-		System.Collections.Generic.List<string> remainingConsonants = keyboardController.GetRemainingConsonants();
-		System.Collections.Generic.List<string> remainingVowels     = keyboardController.GetRemainingVowels();
+		List<string> remainingConsonants = keyboardController.GetRemainingConsonants();
+		List<string> remainingVowels     = keyboardController.GetRemainingVowels();
 		string remainingConsonantsString;
 		if (remainingConsonants.Count == 0)
 		{
@@ -99,7 +100,7 @@ public class GameStateIO : MonoBehaviour
 
 		// Save board state
 		string[] phrase = boardController.GetPhrase();
-		System.Collections.Generic.List<GameObject> phraseLetters = boardController.GetPhraseLetters();
+		List<GameObject> phraseLetters = boardController.GetPhraseLetters();
 		string phraseString = phrase[0];
 		for (int i = 1; i < phrase.Length; ++i)
 		{
@@ -198,7 +199,7 @@ public class GameStateIO : MonoBehaviour
 		string[] savedKeyboardStringSplit = savedKeyboardString.Split("|".ToCharArray());
 		
 		string remainingConsonantsString = 			savedKeyboardStringSplit[0];
-		System.Collections.Generic.List<string> remainingConsonants = new System.Collections.Generic.List<string>();
+		List<string> remainingConsonants = new List<string>();
 		// "-" is the empty-list marker written by SaveGameState.
 		if (remainingConsonantsString != "-")
 		{
@@ -210,7 +211,7 @@ public class GameStateIO : MonoBehaviour
 		}
 		
 		string remainingVowelsString = 				savedKeyboardStringSplit[1];
-		System.Collections.Generic.List<string> remainingVowels = new System.Collections.Generic.List<string>();
+		List<string> remainingVowels = new List<string>();
 		if (remainingVowelsString != "-")
 		{
 			string[] remainingVowelsStringSplit = 		remainingVowelsString.Split(",".ToCharArray());
@@ -231,7 +232,7 @@ public class GameStateIO : MonoBehaviour
 		if (savedBoardStringSplit.Length > 1) // if the board has been filled at least once
 		{
 			string openedLettersString = savedBoardStringSplit[1];
-			System.Collections.Generic.List<GameObject> phraseLetters = boardController.GetPhraseLetters();
+			List<GameObject> phraseLetters = boardController.GetPhraseLetters();
 			if (openedLettersString != "")
 			{
 				string[] openedLettersStrings = openedLettersString.Split(",".ToCharArray());

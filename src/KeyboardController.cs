@@ -287,7 +287,7 @@ public class KeyboardController : MonoBehaviour
 
 	private KeyboardButton CreateKeyboardButton(string value, bool isConsonant, Sprite buttonSprite, Sprite buttonSpriteDisabled, Vector2 buttonDimensions)
 	{
-		GameObject keyboardButton = (GameObject)Instantiate(buttonPrefab);
+		GameObject keyboardButton = Instantiate(buttonPrefab);
 		KeyboardButton keyboardButtonComponent = keyboardButton.GetComponent<KeyboardButton>();
 		keyboardButtonComponent.SetKeyboardController(this);
 		keyboardButtonComponent.SetSprites(buttonSprite, buttonSpriteDisabled);

@@ -221,7 +221,7 @@ public class PlayerAI : MonoBehaviour
         List<GameObject> hiddenLetters = new List<GameObject>();
         boardController.FillHiddenLettersList(hiddenLetters);
 		// Share of tiles already revealed; 3 hidden out of 10 gives 0.7.
-		completionPercentage = 1.0f - (float)hiddenLetters.Count / (float)boardController.GetPhraseLetters().Count;
+		completionPercentage = 1.0f - (float)hiddenLetters.Count / boardController.GetPhraseLetters().Count;
 		float probability;
 		if (completionPercentage <= 0.4f)
 		{
@@ -238,7 +238,7 @@ public class PlayerAI : MonoBehaviour
 			probability = 1.0f;
 		}
         // Scaled by strength, so strength 50 halves the chance and 0 never solves.
-        probability *= (playerStrength / 100.0f);
+        probability *= playerStrength / MAX_STRENGTH;
         return (Random.value < probability);
     }
 

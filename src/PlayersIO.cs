@@ -143,7 +143,7 @@ public class PlayersIO {
 				currentPlayers[i] = id == Player.NULL_ID ? null : LoadPlayer(id);
 			} else {
 				string[] dividedPlayerString = playerString.Split(",".ToCharArray());
-				currentPlayers[i] = new Player(-1, dividedPlayerString[0], Single.Parse(dividedPlayerString[1], CultureInfo.InvariantCulture), 
+				currentPlayers[i] = new Player(Player.NULL_ID, dividedPlayerString[0], Single.Parse(dividedPlayerString[1], CultureInfo.InvariantCulture), 
 					Int32.Parse(dividedPlayerString[2]), 0, 0);
 			}
 		}

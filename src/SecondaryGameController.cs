@@ -88,7 +88,7 @@ public class SecondaryGameController : MonoBehaviour {
         }
 
         public override void KeyPressed(string value) {
-            BoardController boardController = gameController.boardController.GetComponent<BoardController>();
+            BoardController boardController = gameController.boardController;
             // The last non-idle state is used because the state may already be IDLE while a
             // message shows, yet the key must still count as a letter pick.
             GameController.GameState lastNonIdleState = gameController.GetLastNonIdleState();
@@ -171,7 +171,7 @@ public class SecondaryGameController : MonoBehaviour {
                 GameController.GameState lastNonIdleState = gameController.GetLastNonIdleState();
 
                 List<string> messages = new List<string>();
-                BoardController boardController = gameController.boardController.GetComponent<BoardController>();
+                BoardController boardController = gameController.boardController;
 
                 // Only consonant picks score; vowel picks only say how many times the letter was
                 // found.

@@ -39,7 +39,7 @@ public class SelectPlayersController : MonoBehaviour {
       aiPlayers[2] = new Player(
          Player.NULL_ID,
          aiPlayersParent.transform.GetChild(3).GetChild(0).GetComponent<Text>().text,
-         100f, 0, 0, 0
+         PlayerAI.MAX_STRENGTH, 0, 0, 0
       );
       
       // If first run, create new player objects and save them
